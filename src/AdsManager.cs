@@ -172,9 +172,9 @@ public class AdsManager : MonoBehaviour
 
     IEnumerator RewardedDone()
     {
-        // Reads Reward_Result one second after close, so a reward event raised by then still
-        // counts as completed.
-        yield return new WaitForSeconds(1);
+        // Reads Reward_Result one real second after close, so a reward event raised by then still
+        // counts as completed, also while a failed or finished race has time stopped.
+        yield return new WaitForSecondsRealtime(1);
         switch (Reward_Result)
         {
             case 2:

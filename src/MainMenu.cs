@@ -803,6 +803,19 @@ public class MainMenu : MonoBehaviour
         MessageBox.Instance.SetActiveButton(true);
     }
 
+    /// <summary>
+    /// Panel indices in the order the scene's buttons pass them to CurrentPanel.
+    /// </summary>
+    public enum Panels
+    {
+        MainMenu,
+        SelectVehicle,
+        SelectLevel,
+        Settings,
+        RewardedVideo,
+        ExitGame
+    }
+
     [System.Serializable]
     public class MenuGUI
     {
