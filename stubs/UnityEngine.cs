@@ -419,8 +419,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
-
         public Vector3 localPosition { get; set; }
 
         public Vector3 position
@@ -523,14 +521,10 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>
     /// Waits in scaled game time, so it stalls while Time.timeScale is 0.
     /// </summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -543,7 +537,7 @@ namespace UnityEngine
     /// <summary>
     /// Waits in real time, whatever Time.timeScale is.
     /// </summary>
-    public sealed class WaitForSecondsRealtime : YieldInstruction
+    public sealed class WaitForSecondsRealtime
     {
         internal readonly float seconds;
 
@@ -556,7 +550,7 @@ namespace UnityEngine
     /// <summary>
     /// A scene load: progress stops at 0.9 until allowSceneActivation lets the scene switch.
     /// </summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         readonly int scene;
 
@@ -676,9 +670,7 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began,
         Moved,
-        Ended,
     }
 
     public struct Touch
@@ -750,11 +742,14 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// A phone's landscape screen, in pixels.
+    /// </summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
+        public static int width => 1280;
 
-        public static int height { get; set; } = 720;
+        public static int height => 720;
     }
 
     public sealed class Camera : Behaviour

@@ -1,5 +1,5 @@
+using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -62,21 +62,18 @@ public class MenuTests : GameTest
         {
             dialog.SetActive(true);
         }
-        foreach (GameObject dialog in dialogs)
+        for (int i = 0; i < dialogs.Length; i++)
         {
             Do("call MainMenu OnClickBackButton");
-            Assert.False(dialog.activeSelf);
-            Assert.True(System.Array.TrueForAll(dialogs, d => d.activeSelf == System.Array.IndexOf(dialogs, d) > System.Array.IndexOf(dialogs, dialog)));
+            Assert.Equal(dialogs.Select((d, j) => j > i), dialogs.Select(d => d.activeSelf));
         }
 
-        string[] titles = { "SELECT YOUR CAR", "PARKING", "PARKING", "PARKING" };
-        foreach (string title in titles)
+        foreach ((string title, bool exit) in new[] { ("SELECT YOUR CAR", false), ("PARKING", false), ("PARKING", true), ("PARKING", false) })
         {
             Do("call MainMenu OnClickBackButton");
             Assert.Equal(title, Menu.menuGUI.TxtTitle.text);
+            Assert.Equal(exit, p.ExitGame.activeSelf);
         }
-        Assert.False(p.ExitGame.activeSelf);
-        Assert.True(p.MainMenu.activeSelf);
     }
 
     [Fact]
@@ -160,7 +157,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("LevelStar1", 2);
         host.Boot();
         LevelSetting[] tiles = Menu.levelSetting;
-        Assert.Equal(new[] { "1", "2", "3", "4", "5" }, System.Array.ConvertAll(tiles, t => t.levelNumber.text));
+        Assert.Equal(new[] { "1", "2", "3", "4", "5" }, tiles.Select(t => t.levelNumber.text));
         Assert.Equal("BEST : 01:15.25", tiles[0].bestTime.text);
         Assert.Equal(new[] { Color.white, Color.white, Dim }, new[] { tiles[0].stars.Star1.color, tiles[0].stars.Star2.color, tiles[0].stars.Star3.color });
         Assert.Equal(new Color(1f, 0.5f, 0.5f), tiles[1].panel.image.color);
