@@ -129,7 +129,7 @@ namespace UnityEngine
                 if (invokes.Contains(i) && Time.time >= i.next)
                 {
                     i.next += i.rate;
-                    Call(i.owner, i.method);
+                    Send(i.owner, i.method);
                 }
             }
             foreach (AsyncOperation op in loads.ToArray())
@@ -241,7 +241,7 @@ namespace UnityEngine
     internal sealed class Invoker
     {
         public Behaviour owner;
-        public MethodInfo method;
+        public string method;
         public float next;
         public float rate;
     }
@@ -506,8 +506,7 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            Engine.invokes.Add(new Invoker { owner = this, method = method, next = Time.time + time, rate = repeatRate });
+            Engine.invokes.Add(new Invoker { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
         }
 
         public void CancelInvoke()

@@ -115,12 +115,12 @@ public class RaceTests : GameTest
         Race.penaltyTime = penalty;
         Race.playerCurrentTime = seconds;
         Do("call GameUI OnLevelComplete");
-        StarClassColors(stars);
+        AssertStars(stars);
         Assert.Equal(stars, PlayerPrefs.GetInt("LevelStar" + level));
         Assert.Equal(prize, Race.totalPrize);
     }
 
-    void StarClassColors(int stars)
+    void AssertStars(int stars)
     {
         Image[] images = { Race.panels.gameFinish.stars.Star1, Race.panels.gameFinish.stars.Star2, Race.panels.gameFinish.stars.Star3 };
         Assert.Equal(Enumerable.Range(1, 3).Select(i => i <= stars), images.Select(i => i.color.Equals(Color.white)));
