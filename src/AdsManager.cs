@@ -8,7 +8,7 @@ using UnityEngine.Advertisements;
 public class AdsManager : MonoBehaviour
 {
     /// <summary>
-    /// Set by the most recent Awake; other scripts reach the ads through this.
+    /// Set by the first Awake; other scripts reach the ads through this.
     /// </summary>
     public static AdsManager Instance;
 
@@ -44,10 +44,16 @@ public class AdsManager : MonoBehaviour
 
     /// <summary>
     /// Initialises AdMob before the three requests, then Unity Ads. The object survives scene
-    /// loads, so loaded ads are kept.
+    /// loads, so loaded ads are kept; a second manager, from the boot scene loading again, removes
+    /// itself so that no handler is attached twice.
     /// </summary>
     private void Awake()
     {
+        if (Instance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Instance = this;
         delayTime = 0.0f;
         DontDestroyOnLoad(this.gameObject);
@@ -84,7 +90,7 @@ public class AdsManager : MonoBehaviour
         this.interstitial = new InterstitialAd(ADMOB_INTERSTITIAL_ID);
         AdRequest request = new AdRequest.Builder().AddTestDevice(TEST_ID).Build();
         this.interstitial.LoadAd(request);
-        // Reloads after every close so the next show has an ad ready.
+        // An interstitial shows once, so each close makes and loads a new one for the next show.
         this.interstitial.OnAdClosed += HandleOnAdClosed;
     }
 
@@ -121,8 +127,7 @@ public class AdsManager : MonoBehaviour
     }
     public void HandleOnAdClosed(object sender, EventArgs args)
     {
-        AdRequest request = new AdRequest.Builder().AddTestDevice(TEST_ID).Build();
-        this.interstitial.LoadAd(request);
+        RequestInterstitial();
     }
 
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)

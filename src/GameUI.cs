@@ -117,10 +117,9 @@ public class GameUI : MonoBehaviour
             // little ahead of a load that reports at most 0.9 while activation is held back.
             panels.gameStart.loadingBar.fillAmount = Mathf.MoveTowards(panels.gameStart.loadingBar.fillAmount, sceneLoadingOperation.progress + .2f, Time.deltaTime * .5f);
 
-            // Activation is released once the bar passes the reported progress; with progress
-            // capped at 0.9 this happens at a fill just above 0.9, so the scene switches when the
-            // bar is nearly full.
-            if (panels.gameStart.loadingBar.fillAmount > sceneLoadingOperation.progress)
+            // Activation is released once the bar passes 0.9, where progress stalls while it is held
+            // back, so the scene switches when the bar is nearly full.
+            if (panels.gameStart.loadingBar.fillAmount > .9f)
             {
                 sceneLoadingOperation.allowSceneActivation = true;
             }
@@ -214,9 +213,8 @@ public class GameUI : MonoBehaviour
         }
         else
         {
-            // No star is written as 0 unconditionally, which replaces any stars stored earlier for
-            // this level.
-            PlayerPrefs.SetInt("LevelStar" + currentLevelNumber, 0);
+            // No star writes back the stars stored earlier for this level, 0 on a first finish.
+            PlayerPrefs.SetInt("LevelStar" + currentLevelNumber, PlayerPrefs.GetInt("LevelStar" + currentLevelNumber, 0));
             racePrize = (int)((currentLevelNumber / 5f) * 1000);
         }
 
@@ -323,8 +321,10 @@ public class GameUI : MonoBehaviour
         AudioListener.pause = false;
         AudioListener.volume = PlayerPrefs.GetInt("AudioActive") == 0 ? 1 : 0;
         panels.gamePuased.root.gameObject.SetActive(false);
-        panels.gameStart.root.SetActive(false);
-        panels.gamePlay.root.SetActive(true);
+        // Until StartingGameTimer has handed over the car (startCont -2), the countdown's start
+        // panel comes back, so that its start block still runs.
+        panels.gameStart.root.SetActive(startCont > -2);
+        panels.gamePlay.root.SetActive(startCont == -2);
 
         AdsManager.Instance.HideBanner();
 
@@ -450,7 +450,7 @@ public class GameUI : MonoBehaviour
 
     /// <summary>
     /// Each second of countdown runs startTimer from 1 to 0; startCont counts 3, 2, 1, then 0 sets
-    /// gameStarted and shows the GO text.
+    /// gameStarted and shows the GO text, and the start block a second later takes it to -2.
     /// </summary>
     void StartingGameTimer()
     {
@@ -462,6 +462,7 @@ public class GameUI : MonoBehaviour
 
             panels.gameStart.root.gameObject.SetActive(false);
             panels.gamePlay.root.gameObject.SetActive(true);
+            startCont--;
 
             // The help overlay is shown only on levels 1 to 3.
             if (currentLevelNumber <= 3)
@@ -705,7 +706,7 @@ public class GameUI : MonoBehaviour
         panels.gameFailed.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Congratulations!");
         MessageBox.Instance.SetMessage("You have unlocked the next level.");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(false);
         // A rewarded video on failure unlocks up to the current level, the same rule as finishing
         // it.
@@ -721,7 +722,7 @@ public class GameUI : MonoBehaviour
         panels.gameFailed.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Sorry!");
         MessageBox.Instance.SetMessage("Failed to load video. Please try again later");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(true);
     }
 
@@ -730,7 +731,7 @@ public class GameUI : MonoBehaviour
         panels.gameFailed.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Sorry!");
         MessageBox.Instance.SetMessage("You didn't watched the complete video");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(true);
     }
 }

@@ -160,6 +160,9 @@ public class MainMenu : MonoBehaviour
                     CurrentPanel(1);
                     break;
 
+                // Settings and RewardedVideo, once closed above, step back like the exit panel.
+                case Panels.Settings:
+                case Panels.RewardedVideo:
                 case Panels.ExitGame:
                     CurrentPanel(0);
                     break;
@@ -422,8 +425,7 @@ public class MainMenu : MonoBehaviour
     AsyncOperation sceneLoadingOperation;
 
     /// <summary>
-    /// Loads build index 2 with activation held back; Update releases it once the bar overtakes
-    /// progress.
+    /// Loads build index 2 with activation held back; Update releases it once the bar passes 0.9.
     /// </summary>
     private IEnumerator LoadLevelAsync() //Load the level Asyncronusly
     {
@@ -652,7 +654,7 @@ public class MainMenu : MonoBehaviour
             // Bar aims 0.2 past progress so it can exceed the 0.9 stall and trigger activation; it
             // moves at most 0.5 per second.
             menuGUI.loadingBar.fillAmount = Mathf.MoveTowards(menuGUI.loadingBar.fillAmount, sceneLoadingOperation.progress+0.2f, Time.deltaTime * 0.5f);
-            if (menuGUI.loadingBar.fillAmount > sceneLoadingOperation.progress)
+            if (menuGUI.loadingBar.fillAmount > 0.9f)
                 sceneLoadingOperation.allowSceneActivation = true;
         }
        
@@ -775,7 +777,7 @@ public class MainMenu : MonoBehaviour
         menuPanels.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Congratulations!");
         MessageBox.Instance.SetMessage("You have earned <color=yellow>500</color> game coins.");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(true);
 
         // Reward is fixed at 500 coins and saved immediately with PlayerPrefs.Save so it survives
@@ -790,7 +792,7 @@ public class MainMenu : MonoBehaviour
         menuPanels.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Sorry!");
         MessageBox.Instance.SetMessage("Failed to load video. Please try again later");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(true);
     }
 
@@ -799,7 +801,7 @@ public class MainMenu : MonoBehaviour
         menuPanels.MessageBox.SetActive(true);
         MessageBox.Instance.SetTitle("Sorry!");
         MessageBox.Instance.SetMessage("You didn't watched the complete video");
-        MessageBox.Instance.SetActiveLoading(true);
+        MessageBox.Instance.SetActiveLoading(false);
         MessageBox.Instance.SetActiveButton(true);
     }
 

@@ -102,11 +102,11 @@ namespace GoogleMobileAds.Api
     }
 
     /// <summary>
-    /// A shown interstitial is used up and closes on the next frame.
+    /// An interstitial shows once: it closes on the next frame and loads no other ad after that.
     /// </summary>
     public sealed class InterstitialAd
     {
-        bool loaded;
+        bool loaded, used;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
@@ -116,7 +116,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Engine.Later(() => loaded = !MobileAds.noFill);
+            Engine.Later(() => loaded = !MobileAds.noFill && !used);
         }
 
         public bool IsLoaded()
@@ -129,6 +129,7 @@ namespace GoogleMobileAds.Api
             if (loaded)
             {
                 loaded = false;
+                used = true;
                 Debug.Log("[AdMob] interstitial shown");
                 Engine.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
             }

@@ -62,19 +62,7 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(int index)
         {
-            GameObject[] gone = objects.Where(o => !o.Root.kept).ToArray();
-            foreach (Behaviour b in gone.SelectMany(o => o.components).OfType<Behaviour>().Where(b => b.live))
-            {
-                b.live = false;
-                Send(b, "OnDisable");
-            }
-            foreach (GameObject go in gone)
-            {
-                go.Kill();
-                objects.Remove(go);
-            }
-            routines.RemoveAll(r => r.owner.destroyed);
-            invokes.RemoveAll(i => i.owner.destroyed);
+            Remove(objects.Where(o => !o.Root.kept).ToArray());
 
             int first = objects.Count;
             building = true;
@@ -91,6 +79,25 @@ namespace UnityEngine
             {
                 Refresh(root);
             }
+        }
+
+        /// <summary>
+        /// Disables and destroys these objects, with their coroutines and invokes.
+        /// </summary>
+        internal static void Remove(GameObject[] gone)
+        {
+            foreach (Behaviour b in gone.SelectMany(o => o.components).OfType<Behaviour>().Where(b => b.live))
+            {
+                b.live = false;
+                Send(b, "OnDisable");
+            }
+            foreach (GameObject go in gone)
+            {
+                go.Kill();
+                objects.Remove(go);
+            }
+            routines.RemoveAll(r => r.owner.destroyed);
+            invokes.RemoveAll(i => i.owner.destroyed);
         }
 
         /// <summary>
@@ -298,6 +305,16 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
+        /// <summary>
+        /// Destroys a whole object and its children before the next frame's Start; the scripts
+        /// destroy no single component.
+        /// </summary>
+        public static void Destroy(Object target)
+        {
+            GameObject go = (GameObject)target;
+            Engine.Later(() => Engine.Remove(Engine.objects.Where(o => o.Under(go)).ToArray()));
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? ((Component)target).gameObject;
@@ -328,6 +345,11 @@ namespace UnityEngine
         public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         internal GameObject Root => transform.parent == null ? this : transform.parent.gameObject.Root;
+
+        internal bool Under(GameObject ancestor)
+        {
+            return ReferenceEquals(this, ancestor) || (transform.parent != null && transform.parent.gameObject.Under(ancestor));
+        }
 
         /// <summary>
         /// Sends Awake, OnEnable or OnDisable to the behaviours whose state this changes.

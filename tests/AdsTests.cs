@@ -32,6 +32,15 @@ public class AdsTests : GameTest
         Do("call MainMenu StartGame", "wait 4");
         Assert.Single(UnityEngine.Engine.Objects, o => o.GetComponent<AdsManager>() != null);
         Assert.Same(ads, AdsManager.Instance);
+
+        ShowRewarded();
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(0);
+        Do("wait 1.5");
+        ShowRewarded();
+        Do("wait 1.5");
+        Assert.Single(UnityEngine.Engine.Objects, o => o.GetComponent<AdsManager>() != null);
+        Assert.Same(ads, AdsManager.Instance);
+        Assert.Equal(new[] { "completed", "completed" }, results);
     }
 
     [Fact]

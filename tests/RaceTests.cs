@@ -127,7 +127,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void StoredStarsOnlyRiseButAStarlessFinishResetsThemAndOnlyAFasterTimeIsBest()
+    public void StoredStarsOnlyRiseEvenOnAStarlessFinishAndOnlyAFasterTimeIsBest()
     {
         PlayerPrefs.SetInt("CurrentLevelUnlocked", 3);
         PlayerPrefs.SetInt("LevelStar1", 2);
@@ -144,7 +144,7 @@ public class RaceTests : GameTest
         Race.powerAmount = 0;
         Race.playerCurrentTime = 10;
         Do("call GameUI OnLevelComplete");
-        Assert.Equal(0, PlayerPrefs.GetInt("LevelStar1"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelStar1"));
         Assert.Equal(10f, PlayerPrefs.GetFloat("BestTime1"));
     }
 
@@ -164,7 +164,10 @@ public class RaceTests : GameTest
     public void PauseStopsTheRaceAndResumeGoesOn()
     {
         ToRace(1);
+        Do("call GameUI PauseGame", "call GameUI ResumeGame");
+        Assert.True(Shown(Race.panels.gameStart.root) && !Shown(Race.panels.gamePlay.root));
         Countdown();
+        Assert.True(Object.FindObjectOfType<RCC_CarControllerV3>().canControl);
         Do("call GameUI PauseGame");
         float time = Race.playerCurrentTime;
         Do("wait 1");
