@@ -616,7 +616,7 @@ public class MainMenu : MonoBehaviour
     {
         // Levels are ordered by child order under levelRoot, replacing any array set in the
         // inspector.
-        levelSetting = (LevelSetting[])levelRoot.GetComponentsInChildren<LevelSetting>();
+        levelSetting = levelRoot.GetComponentsInChildren<LevelSetting>();
 
         for (int i = 0; i < levelSetting.Length; i++)
         {
@@ -723,9 +723,7 @@ public class MainMenu : MonoBehaviour
 		if (Input.touchCount ==1 && activePanel != Panels.SelectLevel) {//If there is touch it will rotate the camera
 			Touch touch = Input.GetTouch (0);
 
-            TouchPhase touchPhaseOnMenu = touch.phase;
-
-            switch (touchPhaseOnMenu)
+            switch (touch.phase)
             {
                 case TouchPhase.Moved:
                     {
