@@ -145,26 +145,24 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            // Index 5 is passed to CurrentPanel from MainMenu, so it must map to the exit panel's
-            // Panels value.
             switch (activePanel)
             {
                 case Panels.MainMenu:
-                    CurrentPanel(5);
+                    CurrentPanel((int)Panels.ExitGame);
                     break;
                 case Panels.SelectVehicle:
-                    CurrentPanel(0);
+                    CurrentPanel((int)Panels.MainMenu);
                     break;
         
                 case Panels.SelectLevel:
-                    CurrentPanel(1);
+                    CurrentPanel((int)Panels.SelectVehicle);
                     break;
 
                 // Settings and RewardedVideo, once closed above, step back like the exit panel.
                 case Panels.Settings:
                 case Panels.RewardedVideo:
                 case Panels.ExitGame:
-                    CurrentPanel(0);
+                    CurrentPanel((int)Panels.MainMenu);
                     break;
             }
         }
