@@ -536,14 +536,13 @@ public class GameUI : MonoBehaviour
     string FormatSeconds(float elapsed)
     {
 
-        // Splits hundredths of a second: hh is minutes, mm seconds, ss hundredths. 75.25 s gives
+        // Splits hundredths of a second into minutes, seconds and hundredths. 75.25 s gives
         // 7525 → 01:15.25.
-        int h0 = (int)(elapsed * 100.0f);
-        int hh = h0 / 6000;
-        int mm = (h0 % 6000) / 100;
-        int ss = (h0 % 100);
-        string timeText = string.Format("{0:00}:{1:00}.{2:00}", hh, mm, ss);
-        return timeText;
+        int totalHundredths = (int)(elapsed * 100.0f);
+        int minutes = totalHundredths / 6000;
+        int seconds = (totalHundredths % 6000) / 100;
+        int hundredths = (totalHundredths % 100);
+        return string.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, hundredths);
 
     }
 
