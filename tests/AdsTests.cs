@@ -4,7 +4,7 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
-/// Job 22: the AdsManager that lives across scenes, and the rules of its two networks.
+/// The AdsManager that lives across scenes, and the rules of its two networks.
 /// </summary>
 public class AdsTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 11: the menu scene.
+/// The menu scene.
 /// </summary>
 public class MenuTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 12 to 21: the race scene.
+/// The race scene.
 /// </summary>
 public class RaceTests : GameTest
 {
