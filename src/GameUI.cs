@@ -213,8 +213,7 @@ public class GameUI : MonoBehaviour
         }
         else
         {
-            // No star writes back the stars stored earlier for this level, 0 on a first finish.
-            PlayerPrefs.SetInt("LevelStar" + currentLevelNumber, PlayerPrefs.GetInt("LevelStar" + currentLevelNumber, 0));
+            // No star leaves the stars stored earlier for this level as they are.
             racePrize = (int)((currentLevelNumber / 5f) * 1000);
         }
 
